@@ -1,0 +1,20 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TBtext : MonoBehaviour
+{
+	private void Start()
+	{
+		Invoke("onstmv", 0.3f);
+	}
+
+	private void onstmv()
+	{
+		GetComponent<Image>().DOFade(0.2f, 0.95f);
+		base.transform.DOLocalMoveY(100f, 1f).OnComplete(delegate
+		{
+			Object.Destroy(base.gameObject);
+		});
+	}
+}
