@@ -8,8 +8,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        string objectName;
         internal bool destroyed;
+
+        public virtual string name { get { return objectName; } set { objectName = value; } }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -89,7 +91,6 @@ namespace UnityEngine
         {
             var c = new T();
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (c is MonoBehaviour) PlayerLoop.Wake(this);
             return c;
@@ -127,6 +128,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 
         // Copies the serialized state, as Instantiate does; references into the copied hierarchy follow in Remap.
