@@ -36,7 +36,8 @@ public abstract class GameTest : IDisposable
         Launch();
     }
 
-    static void Launch()
+    // Starts again on what the last game saved.
+    protected static void Launch()
     {
         Console.SetOut(Out);
         Out.GetStringBuilder().Clear();
