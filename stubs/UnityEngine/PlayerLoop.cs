@@ -34,6 +34,7 @@ namespace UnityEngine
             time = 0;
             frameCount = 0;
             exceptions = 0;
+            Input.clickFrame = -1;
         }
 
         // Builds a scene: every Awake of it runs after all its objects and fields are set.
