@@ -43,7 +43,7 @@ public abstract class GameTest : IDisposable
         Out.GetStringBuilder().Clear();
         UnityEngine.Random.InitState(1);
         Scenes.Start(prefsFile);
-        PlayerLoop.Run(0.5f);
+        PlayerLoop.Run(1);
     }
 
     protected static string Do(params string[] commands)

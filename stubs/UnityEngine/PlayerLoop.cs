@@ -35,6 +35,7 @@ namespace UnityEngine
             frameCount = 0;
             exceptions = 0;
             Input.clickFrame = -1;
+            Social.scores.Clear();
         }
 
         // Builds a scene: every Awake of it runs after all its objects and fields are set.

@@ -91,7 +91,7 @@ namespace UnityEngine
         {
             public void Authenticate(Action<bool> callback) { callback(true); }
         }
-        static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+        internal static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
         public static ILocalUser localUser { get; } = new LocalUser();
 
         public static void ReportScore(long score, string board, Action<bool> callback)
