@@ -19,10 +19,7 @@ namespace Firebase.Analytics
 
 namespace Firebase.Messaging
 {
-    public sealed class TokenReceivedEventArgs : EventArgs
-    {
-        public string Token { get; set; }
-    }
+    public sealed class TokenReceivedEventArgs : EventArgs { }
 
     public sealed class MessageReceivedEventArgs : EventArgs { }
 

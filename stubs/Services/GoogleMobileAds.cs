@@ -19,27 +19,14 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Top, Bottom }
 
-    public sealed class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public sealed class Reward : EventArgs { }
 
     public sealed class BannerView
     {
         readonly string unit;
-        public bool shown { get; private set; }
         public BannerView(string adUnitId, AdSize size, AdPosition position) { unit = adUnitId; }
-        public void LoadAd(AdRequest request)
-        {
-            shown = true;
-            Console.WriteLine("Ad: banner " + unit + " shows");
-        }
-        public void Hide()
-        {
-            shown = false;
-            Console.WriteLine("Ad: banner hidden");
-        }
+        public void LoadAd(AdRequest request) { Console.WriteLine("Ad: banner " + unit + " shows"); }
+        public void Hide() { Console.WriteLine("Ad: banner hidden"); }
     }
 
     public sealed class InterstitialAd
@@ -72,7 +59,7 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             Console.WriteLine("Ad: rewarded video shows");
-            OnAdRewarded?.Invoke(this, new Reward { Type = "gift", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -10,7 +10,6 @@ namespace Spine
 
     public sealed class TrackEntry
     {
-        public string name { get; internal set; }
         public event TrackEntryDelegate Complete;
         internal void RaiseComplete() { Complete?.Invoke(this); }
     }
@@ -19,12 +18,12 @@ namespace Spine
     {
         internal const float length = 0.5f;
         internal Spine.Unity.SkeletonAnimation owner;
-        public TrackEntry current { get; private set; }
+        TrackEntry current;
         public event TrackEntryDelegate Complete;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { name = animationName };
+            var entry = new TrackEntry();
             current = entry;
             if (!loop)
                 PlayerLoop.Schedule(length, owner, () =>
@@ -64,7 +63,7 @@ namespace Spine
 
     public sealed class Skeleton
     {
-        public Skin skin { get; private set; }
+        Skin skin;
         public void SetSkin(Skin newSkin) { skin = newSkin; }
         public void SetSlotsToSetupPose() { }
     }

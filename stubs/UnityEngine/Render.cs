@@ -19,7 +19,7 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public bool playback { get; private set; }
+        bool playback;
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
