@@ -88,6 +88,8 @@ public static class Program
         var buttons = PlayerLoop.All().Where(go => go.activeInHierarchy && go.GetComponent<Button>() != null && go.GetComponent<Button>().enabled
             && go.GetComponent<sqrCtr>() == null).Select(go => Plain(go.name));
         sb.AppendLine("buttons: " + string.Join(" ", buttons));
+        AudioSource audio = AudioCtr.instance.audioSource;
+        sb.AppendLine("music: " + (audio.isPlaying ? "playing" : "off") + ", last effect: " + (audio.lastOneShot?.name ?? "none"));
         GameObject overlay = PlayerLoop.All().First(go => go.name == "Overlay");
         if (overlay.activeInHierarchy) sb.AppendLine("popup: " + string.Join(" ", overlay.transform.Cast<Transform>().Select(t => Plain(t.name))));
         if (PlayerLoop.All().First(go => go.name == "UI2").transform.GetChild(4).gameObject.activeSelf) sb.AppendLine("hint: tap a ball, then an empty cell");
