@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -68,11 +67,6 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) { return Find(name)?.GetComponent<Text>().text; }
 
     protected static bool Lit(string button) { return Find(button) != null && Find(button).GetComponent<Button>().enabled; }
-
-    protected static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-    }
 
     public void Dispose()
     {
