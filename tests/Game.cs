@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,6 +44,13 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(1);
         Scenes.Start(prefsFile);
         PlayerLoop.Run(1);
+        SetSheet("http://127.0.0.1:9/");
+    }
+
+    // The settings sheet is fetched 1 s after GamePlay starts; tests point it at this machine before that.
+    protected static void SetSheet(string address)
+    {
+        typeof(GamePlay).GetField("linkSetting", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GamePlay.instance, new[] { address });
     }
 
     protected static string Do(params string[] commands)

@@ -129,24 +129,26 @@ public class ServiceTests : GameTest
         var rows = Enumerable.Range(0, 12).Select(i => "row" + i + ",0").ToList();
         rows.Insert(3, "com.example.linepuzzlemonster,9.9");
         rows.Add("version," + version);
+        bool served = false;
         server.GetContextAsync().ContinueWith(t =>
         {
+            served = true;
             byte[] body = Encoding.UTF8.GetBytes(string.Join("\n", rows));
             t.Result.Response.OutputStream.Write(body, 0, body.Length);
             t.Result.Response.Close();
         });
 
         Start("0,0:1,1,0,0");
-        typeof(GamePlay).GetField("linkSetting", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(GamePlay.instance, new[] { "http://127.0.0.1:" + port + "/sheet.csv" });
+        SetSheet("http://127.0.0.1:" + port + "/sheet.csv");
         var clock = Stopwatch.StartNew();
-        while (!Lit("Update") && clock.ElapsedMilliseconds < 3000)
+        for (int after = 10; after > 0 && !Lit("Update") && clock.ElapsedMilliseconds < 3000; after -= served ? 1 : 0)
         {
             Do("wait 0.1");
             Thread.Sleep(10);
         }
         server.Stop();
 
+        Assert.True(served);
         Assert.Equal(lit, Lit("Update"));
         if (!lit) return;
         Do("press Update", "wait 1");
