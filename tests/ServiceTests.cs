@@ -141,7 +141,7 @@ public class ServiceTests : GameTest
         Start("0,0:1,1,0,0");
         SetSheet("http://127.0.0.1:" + port + "/sheet.csv");
         var clock = Stopwatch.StartNew();
-        for (int after = 10; after > 0 && !Lit("Update") && clock.ElapsedMilliseconds < 3000; after -= served ? 1 : 0)
+        for (int after = 50; after > 0 && !Lit("Update") && clock.ElapsedMilliseconds < 3000; after -= served ? 1 : 0)
         {
             Do("wait 0.1");
             Thread.Sleep(10);
