@@ -79,6 +79,16 @@ public class OverTests : GameTest
     }
 
     [Fact]
+    public void HelpYesPressedAgainWhileTheConfirmClosesPaysOnce()
+    {
+        StartStuck("_COUNTDOWN=1", "_COIN=2500");
+        Do("press Yes", "press Yes", "wait 3");
+
+        Assert.Equal(1500, PlayerPrefs.GetInt(GameLoad._COIN));
+        Assert.Equal(2, PlayerPrefs.GetInt(GameLoad._PAYCOIN1));
+    }
+
+    [Fact]
     public void HelpWithTooFewCoinsGoesToTheShopAndBack()
     {
         StartStuck("_COUNTDOWN=1", "_COIN=500");

@@ -34,6 +34,18 @@ public class SettingTests : GameTest
     }
 
     [Fact]
+    public void ButtonsPressedWhileAPopupClosesDoNothing()
+    {
+        Start("0,0:1,1,0,0", "_SCORE=80");
+        Do("press Setting", "wait 1", "press Restart", "wait 1", "press No", "press Restart", "wait 1");
+        Assert.Equal("80", TextOf("Score"));
+        Assert.Null(Find("ConfirmPopup"));
+        Do("press Close", "press Shop", "wait 1", "press Setting", "wait 1");
+
+        Assert.NotNull(Find("SettingPopup"));
+    }
+
+    [Fact]
     public void HelpPagesStepFromOneToFourAndNoFurther()
     {
         Start("0,0:1,1,0,0");

@@ -99,10 +99,13 @@ public class PopupCtr : MonoBehaviour
             }
             if (nPanel.Count > 0)
             {
+                on = false;
+                GameObject pn = nPanel[nPanel.Count - 1];
                 nPanel[nPanel.Count - 1].transform.DOLocalMoveY(1300, 0.36f).SetEase(Ease.InBack).OnComplete(() =>
                 {
-                    Destroy(nPanel[nPanel.Count - 1]);
-                    nPanel.RemoveAt(nPanel.Count - 1);
+                    on = true;
+                    Destroy(pn);
+                    nPanel.Remove(pn);
                     finishOff();
                 });
             }
@@ -756,6 +759,8 @@ public class PopupCtr : MonoBehaviour
     }
     private void pathCaiGame()
     {
+        if (!on)
+            return;
         if (ob_Qc != null)
         {
             Destroy(ob_Qc);
