@@ -79,6 +79,9 @@ public class NetworkCtr : MonoBehaviour {
     public void RequestInterstitial() {
         ///app prodution
         string adUnitId = "INTERSTITIAL_AD_UNIT_ID";
+        if (interstitial != null) {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
         interstitial.LoadAd(request);

@@ -37,6 +37,7 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { unit = adUnitId; }
         public void LoadAd(AdRequest request) { loaded = true; }
         public bool IsLoaded() { return loaded; }
+        public void Destroy() { loaded = false; OnAdClosed = null; }
         public void Show()
         {
             if (!loaded) return;
