@@ -60,7 +60,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && PlayerLoop.frameCount == clickFrame; }
     }
 
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
@@ -77,6 +77,8 @@ namespace UnityEngine
                 done = true;
             });
         }
+        // The shared client holds the connections; a request has nothing of its own to release.
+        public void Dispose() { }
     }
 
     public interface ILocalUser

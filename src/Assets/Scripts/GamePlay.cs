@@ -3215,6 +3215,7 @@ public class GamePlay : MonoBehaviour
                 StartCoroutine(callUpdateShow(arrTString[1]));
             }
         }
+        www1.Dispose();
     }
 
     IEnumerator callUpdateShow(string str)
