@@ -61,7 +61,7 @@ public class NetworkCtr : MonoBehaviour {
         });
     }
     public static void ShowLeaderboardsUI() {
-        if (FScript.checkConect()) {
+        if (FScript.checkConnect()) {
             Firebase.Analytics.FirebaseAnalytics.LogEvent("view_leadbord", "percent", 1);
             Social.ShowLeaderboardUI();
         }
@@ -91,7 +91,7 @@ public class NetworkCtr : MonoBehaviour {
         RequestInterstitial();
     }
     public void ShowInterstitial() {
-        if (PlayerPrefs.GetInt(GameLoad._ADS) == 1 && FScript.checkConect()) {
+        if (PlayerPrefs.GetInt(GameLoad._ADS) == 1 && FScript.checkConnect()) {
             if (interstitial.IsLoaded()) {
                 interstitial.Show();
             } else {

@@ -22,19 +22,19 @@ public class monsterCtr : MonoBehaviour {
         clBg = transform.GetChild(0).transform.GetChild(0).GetComponent<Image>().color;
         clSli = transform.GetChild(0).transform.GetChild(1).GetComponent<Image>().color;
     }
-    public void cfMontster(GameObject taget, int sw) {
+    public void cfMonster(GameObject target, int sw) {
         if (sw > 0) {
             switch (sw) {
                 case 1:
-                    ImMonster = taget;
-                    transform.position = taget.transform.position;
+                    ImMonster = target;
+                    transform.position = target.transform.position;
                     transform.localScale = new Vector3(40, 40, 40);
                     slider.GetComponent<Image>().fillAmount = 1;
                     transform.GetChild(0).gameObject.SetActive(false);
                     break;
                 case 2:
-                    ImMonster = taget;
-                    transform.position = taget.transform.position;
+                    ImMonster = target;
+                    transform.position = target.transform.position;
                     transform.localScale = new Vector3(100, 100, 100);
                     float scn2 = _ptr * _blood;
                     if (scn2 > 1)
@@ -43,11 +43,11 @@ public class monsterCtr : MonoBehaviour {
                     break;
                 case 3:
                     if (ImMonster != null) {
-                        GameObject _tagetMt = GamePlay.instance.monterCheck(ImMonster);
-                        if (_tagetMt) {
+                        GameObject _targetMt = GamePlay.instance.monsterCheck(ImMonster);
+                        if (_targetMt) {
                             ImMonster.GetComponent<sqrCtr>().id = 0;
                             ImMonster.GetComponent<sqrCtr>().getId(0, false, false);
-                            int _check = _tagetMt.GetComponent<sqrCtr>().id - 1;
+                            int _check = _targetMt.GetComponent<sqrCtr>().id - 1;
                             if (_check >= 0) {
                                 FScript._play(AudioCtr.instance.quaiAn);
                                 _ncl = _check;
@@ -55,8 +55,8 @@ public class monsterCtr : MonoBehaviour {
                             } else {
                                 _runAnim2("monster2_binhthuong");
                             }
-                            _tagetMt.GetComponent<sqrCtr>().Exist = true;
-                            _tagetMt.GetComponent<sqrCtr>().getId(10, false, true);
+                            _targetMt.GetComponent<sqrCtr>().Exist = true;
+                            _targetMt.GetComponent<sqrCtr>().getId(10, false, true);
                         }
                     }
                     break;

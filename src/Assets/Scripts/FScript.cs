@@ -80,7 +80,7 @@ public class FScript : MonoBehaviour
         }
     }
 
-    public static bool checkConect()
+    public static bool checkConnect()
     {
         return Application.internetReachability != NetworkReachability.NotReachable;
     }

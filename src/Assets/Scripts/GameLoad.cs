@@ -32,9 +32,9 @@ public class GameLoad : MonoBehaviour
     };
 
     // id,target,reward
-    public static string[] _quetSco = { "1,500,100", "2,2000,200", "3,5000,500", "4,10000,1000" };
-    public static string[] _quetBos = { "5,1,100", "6,5,300", "7,10,500" };
-    public static string[] _quetMter = { "8,1,100", "9,5,300", "10,10,500" };
+    public static string[] _questSco = { "1,500,100", "2,2000,200", "3,5000,500", "4,10000,1000" };
+    public static string[] _questBos = { "5,1,100", "6,5,300", "7,10,500" };
+    public static string[] _questMter = { "8,1,100", "9,5,300", "10,10,500" };
 
     public static Color32[] _cl =
     {

@@ -133,7 +133,7 @@ public class GamePlay : MonoBehaviour
         }
         linkSetting[0] = "https://sheets.example/settings/export?format=csv&gid=1590120413";
         
-        if (FScript.checkConect())
+        if (FScript.checkConnect())
         {
             StartCoroutine(callUpdateAndNew());
         }
@@ -253,7 +253,7 @@ public class GamePlay : MonoBehaviour
             PlayerPrefs.SetString(GameLoad._CONFIG, GameLoad.newConfig);
             PlayerPrefs.SetString(GameLoad._SQR, GameLoad.arNewSqr[UnityEngine.Random.Range(0, 10)]);
             setSlider(true);
-            obMter.GetComponent<monsterCtr>().cfMontster(null, 0);
+            obMter.GetComponent<monsterCtr>().cfMonster(null, 0);
 
             actNewS = 0;
             Score = 0;
@@ -316,12 +316,12 @@ public class GamePlay : MonoBehaviour
                         Creat1++;
                     }
 
-                    if (id == (int)so.rock)
+                    if (id == (int)SqrId.rock)
                     {
                         Rock++;
                     }
 
-                    if (id == (int)so.couldmn)
+                    if (id == (int)SqrId.countdown)
                     {
                         if (Bom == 0)
                         {
@@ -346,7 +346,7 @@ public class GamePlay : MonoBehaviour
                         }
                     }
 
-                    if (id == (int)so.monster)
+                    if (id == (int)SqrId.monster)
                     {
                         if (Monster == 0)
                         {
@@ -523,12 +523,12 @@ public class GamePlay : MonoBehaviour
                         }
                         else
                         {
-                            if (dk == (int)so.couldmn)
+                            if (dk == (int)SqrId.countdown)
                             {
                                 _arObj[i].GetComponent<sqrCtr>().tiMe = UnityEngine.Random.Range(7, 11);
                             }
 
-                            if (dk == (int)so.monster)
+                            if (dk == (int)SqrId.monster)
                             {
                                 int _blood = 10;
                                 float _ptr = 0.1f;
@@ -593,7 +593,7 @@ public class GamePlay : MonoBehaviour
 
         if (!finish)
         {
-            if (!checOver())
+            if (!checkOver())
             {
                 UI.transform.GetChild(4).transform.GetChild(5).gameObject.SetActive(false);
                 PopupCtr.instance.checkOnPlay();
@@ -616,7 +616,7 @@ public class GamePlay : MonoBehaviour
             {
                 FirebaseAnalytics.LogEvent("gameOver", "percent", 1);
 
-                if (FScript.load && FScript.checkConect())
+                if (FScript.load && FScript.checkConnect())
                 {
                     if (FScript.instance.rewardBasedVideo.IsLoaded())
                     {
@@ -660,7 +660,7 @@ public class GamePlay : MonoBehaviour
 
     }
 
-    bool checOver()
+    bool checkOver()
     {
         bool finish = true;
 
@@ -732,12 +732,12 @@ public class GamePlay : MonoBehaviour
 
         ob1.GetComponent<sqrCtr>().idA = idA2;
 
-        sarchP2(false, ob1);
+        searchP2(false, ob1);
     }
 
-    void sarchP1(bool agan, int uh)
+    void searchP1(bool again, int uh)
     {
-        if (agan)
+        if (again)
         {
             list1[uh].GetComponent<sqrCtr>().idA = idA2;
             list2.Add(list1[uh]);
@@ -748,10 +748,10 @@ public class GamePlay : MonoBehaviour
             list1[uh].GetComponent<sqrCtr>().idA = idA2;
         }
 
-        sarchP2(agan, list1[uh]);
+        searchP2(again, list1[uh]);
     }
 
-    void sarchP2(bool agan, GameObject ob)
+    void searchP2(bool again, GameObject ob)
     {
         dtcAB = Vector2.Distance(arSqr[Dx, Dy].transform.position, ob.transform.position);
         int x2 = ob.GetComponent<sqrCtr>().X;
@@ -840,7 +840,7 @@ public class GamePlay : MonoBehaviour
 
         if (en > 0)
         {
-            if (agan && !idx2 && en > 1)
+            if (again && !idx2 && en > 1)
             {
                 int uh = 0;
                 float dd = _dtc[0];
@@ -871,7 +871,7 @@ public class GamePlay : MonoBehaviour
                     else
                     {
                         _arObj[i].GetComponent<sqrCtr>().idA = idA2;
-                        if (agan)
+                        if (again)
                         {
                             list2.Add(arSqr[x1, y1]);
                             list2[list2.Count - 1].GetComponent<sqrCtr>().order = list2.Count - 1;
@@ -896,7 +896,7 @@ public class GamePlay : MonoBehaviour
         {
             if (x1 == Dx && y1 == Dy)
             {
-                if (!agan)
+                if (!again)
                 {
                     list1.Clear();
                     list2.Clear();
@@ -908,7 +908,7 @@ public class GamePlay : MonoBehaviour
                     idA2 = 4;
                     ob2.GetComponent<sqrCtr>().idA = idA2;
                     minIdA = 2;
-                    sarchP2(true, ob2);
+                    searchP2(true, ob2);
                 }
                 else
                 {
@@ -917,7 +917,7 @@ public class GamePlay : MonoBehaviour
             }
             else
             {
-                sarchP2(agan, arSqr[x1, y1]);
+                searchP2(again, arSqr[x1, y1]);
             }
 
         }
@@ -927,18 +927,18 @@ public class GamePlay : MonoBehaviour
             {
                 idx -= 1;
 
-                if (!agan)
+                if (!again)
                 {
-                    sarchP1(false, idx);
+                    searchP1(false, idx);
                 }
                 else
                 {
-                    sarchP1(true, idx);
+                    searchP1(true, idx);
                 }
             }
             else
             {
-                if (!agan)
+                if (!again)
                 {
                     finish(false);
                 }
@@ -1021,7 +1021,7 @@ public class GamePlay : MonoBehaviour
             crePoinM(arObj3[i].transform.position);
         }
 
-        if (_id == (int)so.couldmn)
+        if (_id == (int)SqrId.countdown)
         {
             _tiMe = ob1.GetComponent<sqrCtr>().tiMe;
             effNhNhBom.SetActive(false);
@@ -1072,18 +1072,18 @@ public class GamePlay : MonoBehaviour
     }
 
     #region EFFECT
-    void crePoinM(Vector2 taget)
+    void crePoinM(Vector2 target)
     {
         if (arPoinMv[nPoin] == null)
         {
-            arPoinMv[nPoin] = Instantiate(prPoinMv, taget, Quaternion.identity);
+            arPoinMv[nPoin] = Instantiate(prPoinMv, target, Quaternion.identity);
             arPoinMv[nPoin].transform.SetParent(UI2.transform.GetChild(0).transform);
             arPoinMv[nPoin].transform.localScale = Vector3.one;
         }
         else
         {
             arPoinMv[nPoin].SetActive(true);
-            arPoinMv[nPoin].transform.position = taget;
+            arPoinMv[nPoin].transform.position = target;
         }
 
         arPoinMv[nPoin].GetComponent<Image>().color = GameLoad._cl[_id - 1];
@@ -1095,26 +1095,26 @@ public class GamePlay : MonoBehaviour
         }
     }
 
-    void creText(Vector2 taget, int n)
+    void creText(Vector2 target, int n)
     {
         int ch = nTx;
 
         if (arText[ch] == null)
         {
-            arText[ch] = Instantiate(prText, taget, Quaternion.identity);
+            arText[ch] = Instantiate(prText, target, Quaternion.identity);
             arText[ch].transform.SetParent(UI2.transform);
             arText[ch].transform.localScale = Vector3.one;
         }
         else
         {
             arText[ch].SetActive(true);
-            arText[ch].transform.position = taget;
+            arText[ch].transform.position = target;
         }
 
         arText[ch].GetComponent<Text>().text = "+" + n;
 
         arText[ch].GetComponent<Text>().DOFade(1f, 0.5f);
-        arText[ch].transform.DOMoveY(taget.y + 1f, 0.5f).OnComplete(() => {
+        arText[ch].transform.DOMoveY(target.y + 1f, 0.5f).OnComplete(() => {
             arText[ch].GetComponent<Text>().DOFade(0, 0.5f).SetDelay(0.5f).OnComplete(() => {
                 arText[ch].SetActive(false);
             });
@@ -1146,7 +1146,7 @@ public class GamePlay : MonoBehaviour
                 UI.transform.GetChild(4).transform.GetChild(1).GetComponent<Button>().enabled = true;
             }
 
-            if (_id == (int)so.couldmn)
+            if (_id == (int)SqrId.countdown)
             {
                 arObj3[0].GetComponent<sqrCtr>().tiMe = _tiMe;
                 if (arObj3[0].GetComponent<sqrCtr>().tiMe > 1)
@@ -1187,7 +1187,7 @@ public class GamePlay : MonoBehaviour
         de--;
     }
 
-    void creImBoss(Vector2 taget, int clo)
+    void creImBoss(Vector2 target, int clo)
     {
         int ch = nBoss;
 
@@ -1195,13 +1195,13 @@ public class GamePlay : MonoBehaviour
 
         if (arEffEatBoss[ch] == null)
         {
-            arEffEatBoss[ch] = Instantiate(prImBoss, taget, Quaternion.identity);
+            arEffEatBoss[ch] = Instantiate(prImBoss, target, Quaternion.identity);
             arEffEatBoss[ch].transform.localScale = Vector3.one;
         }
         else
         {
             arEffEatBoss[ch].SetActive(true);
-            arEffEatBoss[ch].transform.position = taget;
+            arEffEatBoss[ch].transform.position = target;
         }
 
         arEffEatBoss[ch].transform.GetChild(0).GetComponent<ParticleSystem>().startColor = GameLoad._cl[clo];
@@ -1239,7 +1239,7 @@ public class GamePlay : MonoBehaviour
                 arSliderBoss[idCol - 1].transform.position
           };
 
-        arEffEatBoss[ch].transform.DOPath(p, UnityEngine.Random.Range(0.9f, getDistance(arSliderBoss[idCol - 1].transform.position, taget)), PathType.CatmullRom, PathMode.TopDown2D, 10, null).SetEase(Ease.Linear).OnComplete(() => {
+        arEffEatBoss[ch].transform.DOPath(p, UnityEngine.Random.Range(0.9f, getDistance(arSliderBoss[idCol - 1].transform.position, target)), PathType.CatmullRom, PathMode.TopDown2D, 10, null).SetEase(Ease.Linear).OnComplete(() => {
 
             setSlider(true);
 
@@ -1298,19 +1298,19 @@ public class GamePlay : MonoBehaviour
         return dtc;
     }
 
-    void creEffDelRock(Vector2 taget)
+    void creEffDelRock(Vector2 target)
     {
         int ch = nEfRock;
 
         if (arEfDelRock[ch] == null)
         {
-            arEfDelRock[ch] = Instantiate(prEffDelRock, taget, Quaternion.identity);
+            arEfDelRock[ch] = Instantiate(prEffDelRock, target, Quaternion.identity);
             arEfDelRock[ch].transform.localScale = Vector3.one;
         }
         else
         {
             arEfDelRock[ch].SetActive(true);
-            arEfDelRock[ch].transform.position = taget;
+            arEfDelRock[ch].transform.position = target;
         }
 
         nEfRock++;
@@ -1321,19 +1321,19 @@ public class GamePlay : MonoBehaviour
     }
 
     //Tạo coin
-    public void showCoin(Vector3 taget, int coi, bool sw)
+    public void showCoin(Vector3 target, int coi, bool sw)
     {
         for (int i = 0; i < 5; i++)
         {
             int ch = nCoi;
             if (arImCoin[ch] == null)
             {
-                arImCoin[ch] = Instantiate(prCoin, taget, Quaternion.identity);
+                arImCoin[ch] = Instantiate(prCoin, target, Quaternion.identity);
             }
             else
             {
                 arImCoin[ch].SetActive(true);
-                arImCoin[ch].transform.position = taget;
+                arImCoin[ch].transform.position = target;
             }
 
             Vector3[] p;
@@ -1448,54 +1448,54 @@ public class GamePlay : MonoBehaviour
     }
 
     //Hiệu ứng bắn
-    void effShoot(Vector3 ogin, GameObject taget, int kn, int dam)
+    void effShoot(Vector3 origin, GameObject target, int kn, int dam)
     {
         int ch = nShoot;
         if (arDan[ch] == null)
         {
-            arDan[ch] = Instantiate(prUiDan, ogin, Quaternion.identity);
+            arDan[ch] = Instantiate(prUiDan, origin, Quaternion.identity);
         }
         else
         {
             arDan[ch].SetActive(true);
-            arDan[ch].transform.position = ogin;
+            arDan[ch].transform.position = origin;
         }
 
-        Vector3[] p = { new Vector3(taget.transform.position.x + UnityEngine.Random.Range(-1f, 1f),
-            taget.transform.position.y + UnityEngine.Random.Range(-1f, 1f),10),
-                       taget.transform.position};
+        Vector3[] p = { new Vector3(target.transform.position.x + UnityEngine.Random.Range(-1f, 1f),
+            target.transform.position.y + UnityEngine.Random.Range(-1f, 1f),10),
+                       target.transform.position};
 
-        arDan[ch].transform.DOPath(p, getDistance(ogin, taget.transform.position), PathType.CatmullRom, PathMode.TopDown2D, 10, null).SetEase(Ease.Linear).OnComplete(() => {
+        arDan[ch].transform.DOPath(p, getDistance(origin, target.transform.position), PathType.CatmullRom, PathMode.TopDown2D, 10, null).SetEase(Ease.Linear).OnComplete(() => {
 
             arDan[ch].transform.DOScale(1, 0.2f).OnComplete(() => {
                 arDan[ch].SetActive(false);
             });
 
-            int _id = taget.GetComponent<sqrCtr>().id;
+            int _id = target.GetComponent<sqrCtr>().id;
 
             if (_id < 10)
             {
                 if (kn < 2)
                 {
-                    if (_id == (int)so.couldmn)
+                    if (_id == (int)SqrId.countdown)
                     {
                         effBomRock.SetActive(true);
-                        effBomRock.transform.position = taget.transform.position;
+                        effBomRock.transform.position = target.transform.position;
 
                         effNhNhBom.SetActive(false);
                     }
                     else
                     {
-                        creEffDelRock(taget.transform.position);
+                        creEffDelRock(target.transform.position);
                     }
 
-                    taget.GetComponent<sqrCtr>().id = 0;
-                    taget.GetComponent<sqrCtr>().getId(0, false, false);
+                    target.GetComponent<sqrCtr>().id = 0;
+                    target.GetComponent<sqrCtr>().getId(0, false, false);
                 }
                 else
                 {
-                    callEffNhapO(taget.transform.position, obMter.GetComponent<monsterCtr>()._ncl);
-                    taget.GetComponent<sqrCtr>().getId((int)so.rock, false, true);
+                    callEffNhapO(target.transform.position, obMter.GetComponent<monsterCtr>()._ncl);
+                    target.GetComponent<sqrCtr>().getId((int)SqrId.rock, false, true);
                     Rock++;
                 }
             }
@@ -2051,7 +2051,7 @@ public class GamePlay : MonoBehaviour
                     {
                         for (int k = 0; k < 10; k++)
                         {
-                            if (arSqr[j, k].GetComponent<sqrCtr>().Exist && arSqr[j, k].GetComponent<sqrCtr>().id == (int)so.couldmn)
+                            if (arSqr[j, k].GetComponent<sqrCtr>().Exist && arSqr[j, k].GetComponent<sqrCtr>().id == (int)SqrId.countdown)
                             {
                                 arSqr[j, k].GetComponent<sqrCtr>().tiMe--;
                                 if (arSqr[j, k].GetComponent<sqrCtr>().tiMe > 0)
@@ -2061,7 +2061,7 @@ public class GamePlay : MonoBehaviour
                                         showEffNhNh(arSqr[j, k].transform.position, true);
                                     }
 
-                                    arSqr[j, k].GetComponent<sqrCtr>().getId((int)so.couldmn, false, false);
+                                    arSqr[j, k].GetComponent<sqrCtr>().getId((int)SqrId.countdown, false, false);
                                 }
                                 else
                                 {
@@ -2089,7 +2089,7 @@ public class GamePlay : MonoBehaviour
                                 int _id = p1[j].GetComponent<sqrCtr>().id;
                                 if (_id != 10)
                                 {
-                                    p1[j].GetComponent<sqrCtr>().getId((int)so.rock, false, true);
+                                    p1[j].GetComponent<sqrCtr>().getId((int)SqrId.rock, false, true);
                                     Rock++;
                                 }
                                 else
@@ -2189,9 +2189,9 @@ public class GamePlay : MonoBehaviour
                     {
                         for (int k = 0; k < 10; k++)
                         {
-                            if (arSqr[j, k].GetComponent<sqrCtr>().Exist && arSqr[j, k].GetComponent<sqrCtr>().id == (int)so.monster)
+                            if (arSqr[j, k].GetComponent<sqrCtr>().Exist && arSqr[j, k].GetComponent<sqrCtr>().id == (int)SqrId.monster)
                             {
-                                arSqr[j, k].GetComponent<sqrCtr>().getId((int)so.monster, false, false);
+                                arSqr[j, k].GetComponent<sqrCtr>().getId((int)SqrId.monster, false, false);
                                 j = 100;
                                 k = 100;
                             }
@@ -2426,12 +2426,12 @@ public class GamePlay : MonoBehaviour
                 GameObject _arO = arNewSqr[0];
                 arNewSqr[0] = null;
 
-                if (_id == (int)so.couldmn)
+                if (_id == (int)SqrId.countdown)
                 {
                     showEffNhNh(_arO.transform.position, false);
                 }
 
-                if (_id == (int)so.monster)
+                if (_id == (int)SqrId.monster)
                 {
                     onMove = false;
                 }
@@ -2480,9 +2480,9 @@ public class GamePlay : MonoBehaviour
         }
 
         int cc = 0;
-        for (int i = 0; i < GameLoad._quetSco.Length; i++)
+        for (int i = 0; i < GameLoad._questSco.Length; i++)
         {
-            string[] arrT = GameLoad._quetSco[i].Split(char.Parse(","));
+            string[] arrT = GameLoad._questSco[i].Split(char.Parse(","));
             bool _fisO = false;
 
             if (fis)
@@ -2503,9 +2503,9 @@ public class GamePlay : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < GameLoad._quetBos.Length; i++)
+        for (int i = 0; i < GameLoad._questBos.Length; i++)
         {
-            string[] arrT = GameLoad._quetBos[i].Split(char.Parse(","));
+            string[] arrT = GameLoad._questBos[i].Split(char.Parse(","));
             bool _fisO = false;
 
             if (fis)
@@ -2526,9 +2526,9 @@ public class GamePlay : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < GameLoad._quetMter.Length; i++)
+        for (int i = 0; i < GameLoad._questMter.Length; i++)
         {
-            string[] arrT = GameLoad._quetMter[i].Split(char.Parse(","));
+            string[] arrT = GameLoad._questMter[i].Split(char.Parse(","));
             bool _fisO = false;
 
             if (fis)
@@ -2764,7 +2764,7 @@ public class GamePlay : MonoBehaviour
         }
     }
 
-    public GameObject monterCheck(GameObject origin)
+    public GameObject monsterCheck(GameObject origin)
     {
         GameObject ra = null;
 
@@ -2835,7 +2835,7 @@ public class GamePlay : MonoBehaviour
 
         if (one > 0)
         {
-            ra = tesEat(arO, 7);
+            ra = testEat(arO, 7);
             if (ra == null)
             {
                 int idd = 0;
@@ -2860,7 +2860,7 @@ public class GamePlay : MonoBehaviour
         return ra;
     }
 
-    GameObject tesEat(GameObject[] aro, int dii)
+    GameObject testEat(GameObject[] aro, int dii)
     {
         GameObject ger = null;
         for (int i = 0; i < aro.Length; i++)
@@ -2908,7 +2908,7 @@ public class GamePlay : MonoBehaviour
 
 
 
-    #region SET EVEN TBUTTON
+    #region SET EVENT BUTTON
 
     void setButton()
     {
@@ -3086,7 +3086,7 @@ public class GamePlay : MonoBehaviour
             ob1 = null;
         }
 
-        if (checOver())
+        if (checkOver())
         {
             if (drbom < 2)
             {
@@ -3141,7 +3141,7 @@ public class GamePlay : MonoBehaviour
     {
         yield return new WaitForSeconds(120);
 
-        if (FScript.load && FScript.checkConect())
+        if (FScript.load && FScript.checkConnect())
         {
             if (FScript.instance.rewardBasedVideo.IsLoaded())
             {
@@ -3186,7 +3186,7 @@ public class GamePlay : MonoBehaviour
 
 
 
-    #region CehckUpdateAndGetNew
+    #region CheckUpdateAndGetNew
 
     IEnumerator callUpdateAndNew()
     {

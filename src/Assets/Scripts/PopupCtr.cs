@@ -121,7 +121,7 @@ public class PopupCtr : MonoBehaviour
         {
             case "Setting":
                 ob_setting = nPanel[nPanel.Count - 1];
-                ob_setting.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { callPnRestar(); });
+                ob_setting.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { callPnRestart(); });
                 ob_setting.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { viewRankings(); });
                 ob_setting.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { shopBt(); });
                 ob_setting.transform.GetChild(4).GetComponent<Button>().onClick.AddListener(() => { likeBt(); });
@@ -129,7 +129,7 @@ public class PopupCtr : MonoBehaviour
                 {
                     Application.OpenURL("https://www.facebook.com/examplegamepage");
                 });
-                ob_setting.transform.GetChild(6).GetComponent<Button>().onClick.AddListener(() => { exitPoup(1); });
+                ob_setting.transform.GetChild(6).GetComponent<Button>().onClick.AddListener(() => { exitPopup(1); });
                 ob_setting.transform.GetChild(7).GetComponent<Button>().onClick.AddListener(() => { MusicSound(true); });
                 ob_setting.transform.GetChild(8).GetComponent<Button>().onClick.AddListener(() => { MusicSound(false); });
                 ob_setting.transform.GetChild(9).GetComponent<Button>().onClick.AddListener(() => { helpBt(); });
@@ -147,7 +147,7 @@ public class PopupCtr : MonoBehaviour
                 _time = 11;
                 ob_Continue.transform.GetChild(1).GetComponent<Text>().text = "10";
                 ob_Continue.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { yesWatch(); });
-                ob_Continue.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { exitPoup(4); });
+                ob_Continue.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { exitPopup(4); });
                 StartCoroutine(demTime());
                 break;
             case "Over":
@@ -193,8 +193,8 @@ public class PopupCtr : MonoBehaviour
                 break;
             case "Shop":
                 ob_shop = nPanel[nPanel.Count - 1];
-                ob_shop.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPoup(2); });
-                ssetTextCoin();
+                ob_shop.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPopup(2); });
+                setTextCoin();
                 ob_shop.transform.GetChild(4).transform.GetChild(0).transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() => { setBuying(5); });
                 ob_shop.transform.GetChild(4).transform.GetChild(0).transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { setBuying(6); });
                 ob_shop.transform.GetChild(4).transform.GetChild(0).transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() =>
@@ -235,22 +235,22 @@ public class PopupCtr : MonoBehaviour
                 ob_Confirm = nPanel[nPanel.Count - 1];
                 ob_Confirm.transform.GetChild(0).GetComponent<Text>().text = confirm_conten2;
                 ob_Confirm.transform.GetChild(1).GetComponent<Text>().text = confirm_conten;
-                ob_Confirm.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { yesPupup(); });
-                ob_Confirm.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { exitPoup(3); });
+                ob_Confirm.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { yesPopup(); });
+                ob_Confirm.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { exitPopup(3); });
                 break;
             case "Quest":
                 ob_Quest = nPanel[nPanel.Count - 1];
-                ob_Quest.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPoup(1); });
+                ob_Quest.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPopup(1); });
                 break;
             case "Introduce":
                 ob_Qc = nPanel[nPanel.Count - 1];
                 ob_Qc.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(()=> { pathCaiGame(); });
-                ob_Qc.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPoup(1); });
+                ob_Qc.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { exitPopup(1); });
                 Invoke("offIntroduce", 30);
                 break;
             case "HuongDan":
                 ob_HDan = nPanel[nPanel.Count - 1];
-                ob_HDan.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { exitPoup(1); });
+                ob_HDan.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => { exitPopup(1); });
                 ob_HDan.transform.GetChild(2).GetComponent<Button>().onClick.AddListener(() => { nextImHD(false); });
                 ob_HDan.transform.GetChild(3).GetComponent<Button>().onClick.AddListener(() => { nextImHD(true); });
                 nd = 0;
@@ -320,7 +320,7 @@ public class PopupCtr : MonoBehaviour
             GamePlay.act = false;
         }
     }
-    public void exitPoup(int tpe)
+    public void exitPopup(int tpe)
     {
         if (on)
         {
@@ -394,7 +394,7 @@ public class PopupCtr : MonoBehaviour
             }
         }
     }
-    private void callPnRestar()
+    private void callPnRestart()
     {
         if (on)
         {
@@ -549,19 +549,19 @@ public class PopupCtr : MonoBehaviour
             switch (num)
             {
                 case 0:
-                    UnittyIAP.Instance.Buy(UnittyIAP.PRODUCT_10kc);
+                    UnityIAP.Instance.Buy(UnityIAP.PRODUCT_10kc);
                     break;
                 case 1:
-                    UnittyIAP.Instance.Buy(UnittyIAP.PRODUCT_20kc);
+                    UnityIAP.Instance.Buy(UnityIAP.PRODUCT_20kc);
                     break;
                 case 2:
-                    UnittyIAP.Instance.Buy(UnittyIAP.PRODUCT_50kc);
+                    UnityIAP.Instance.Buy(UnityIAP.PRODUCT_50kc);
                     break;
                 case 3:
-                    UnittyIAP.Instance.Buy(UnittyIAP.PRODUCT_RMADS);
+                    UnityIAP.Instance.Buy(UnityIAP.PRODUCT_RMADS);
                     break;
                 case 4:
-                    UnittyIAP.Instance.RestorePurchases();
+                    UnityIAP.Instance.RestorePurchases();
                     break;
                 case 5:
                     if (PlayerPrefs.GetInt(GameLoad._COIN) >= 1000)
@@ -573,7 +573,7 @@ public class PopupCtr : MonoBehaviour
                         callNotifyPn("-1000 coin, +1 item bomb");
                         GamePlay.instance.setTx(2);
                         GamePlay.instance.setTx(4);
-                        ssetTextCoin();
+                        setTextCoin();
                     }
                     else
                     {
@@ -590,7 +590,7 @@ public class PopupCtr : MonoBehaviour
                         callNotifyPn("-1000 coin, +1 item Lucky Star");
                         GamePlay.instance.setTx(1);
                         GamePlay.instance.setTx(4);
-                        ssetTextCoin();
+                        setTextCoin();
                     }
                     else
                     {
@@ -600,7 +600,7 @@ public class PopupCtr : MonoBehaviour
             }
         }
     }
-    public void ssetTextCoin()
+    public void setTextCoin()
     {
         if (ob_shop != null)
         {
@@ -670,7 +670,7 @@ public class PopupCtr : MonoBehaviour
                 break;
         }
     }
-    private void yesPupup()
+    private void yesPopup()
     {
         if (on)
         {
@@ -754,7 +754,7 @@ public class PopupCtr : MonoBehaviour
     {
         if(ob_Qc != null)
         {
-            exitPoup(1);
+            exitPopup(1);
         }
     }
     private void pathCaiGame()

@@ -14,7 +14,7 @@ public class questCtr : MonoBehaviour
 
 	public bool _onClk;
 
-	private string[] dtQuast;
+	private string[] dtQuest;
 
 	[SerializeField]
 	private Sprite[] bgIcon = new Sprite[3];
@@ -39,7 +39,7 @@ public class questCtr : MonoBehaviour
 			array = PlayerPrefs.GetString(GameLoad._FINISH_QUEST).Split(char.Parse(","));
 			flag = true;
 		}
-		int num = GameLoad._quetSco.Length + GameLoad._quetBos.Length + GameLoad._quetMter.Length;
+		int num = GameLoad._questSco.Length + GameLoad._questBos.Length + GameLoad._questMter.Length;
 		arTabDo = new GameObject[num];
 		GameObject[] array2 = new GameObject[num];
 		GameObject[] array3 = new GameObject[num];
@@ -48,10 +48,10 @@ public class questCtr : MonoBehaviour
 		int num3 = 0;
 		int num4 = 0;
 		int num5 = 0;
-		for (int i = 0; i < GameLoad._quetSco.Length; i++)
+		for (int i = 0; i < GameLoad._questSco.Length; i++)
 		{
 			bool flag2 = false;
-			string[] array5 = GameLoad._quetSco[i].Split(char.Parse(","));
+			string[] array5 = GameLoad._questSco[i].Split(char.Parse(","));
 			if (flag)
 			{
 				for (int j = 0; j < array.Length; j++)
@@ -111,10 +111,10 @@ public class questCtr : MonoBehaviour
 			arTabDo[num2] = gameObject;
 			num2++;
 		}
-		for (int k = 0; k < GameLoad._quetBos.Length; k++)
+		for (int k = 0; k < GameLoad._questBos.Length; k++)
 		{
 			bool flag3 = false;
-			string[] array6 = GameLoad._quetBos[k].Split(char.Parse(","));
+			string[] array6 = GameLoad._questBos[k].Split(char.Parse(","));
 			if (flag)
 			{
 				for (int l = 0; l < array.Length; l++)
@@ -174,10 +174,10 @@ public class questCtr : MonoBehaviour
 			arTabDo[num2] = gameObject;
 			num2++;
 		}
-		for (int m = 0; m < GameLoad._quetMter.Length; m++)
+		for (int m = 0; m < GameLoad._questMter.Length; m++)
 		{
 			bool flag4 = false;
-			string[] array7 = GameLoad._quetMter[m].Split(char.Parse(","));
+			string[] array7 = GameLoad._questMter[m].Split(char.Parse(","));
 			if (flag)
 			{
 				for (int n = 0; n < array.Length; n++)

@@ -105,7 +105,7 @@ public class sqrCtr : MonoBehaviour
 					}
 					else
 					{
-						GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMontster(base.gameObject, 2);
+						GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 2);
 					}
 					idA = 5;
 				}
@@ -115,13 +115,13 @@ public class sqrCtr : MonoBehaviour
 				}
 				else
 				{
-					GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMontster(base.gameObject, 1);
+					GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 1);
 				}
 				order = 0;
 			}
 			else if (nId == 10)
 			{
-				GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMontster(base.gameObject, 3);
+				GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 3);
 			}
 			if (nId < 10)
 			{
@@ -164,7 +164,7 @@ public class sqrCtr : MonoBehaviour
 
 	public void moveMon()
 	{
-		GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMontster(base.gameObject, 3);
+		GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 3);
 	}
 
 	public void actOb()
@@ -175,7 +175,7 @@ public class sqrCtr : MonoBehaviour
 		}
 		else
 		{
-			GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMontster(base.gameObject, 2);
+			GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 2);
 		}
 		Exist = true;
 		idA = 5;

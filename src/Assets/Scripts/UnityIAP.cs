@@ -1,16 +1,16 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-public class UnittyIAP : MonoBehaviour, IStoreListener
+public class UnityIAP : MonoBehaviour, IStoreListener
 {
-    private static UnittyIAP instance;
-    public static UnittyIAP Instance
+    private static UnityIAP instance;
+    public static UnityIAP Instance
     {
         get
         {
             if (instance == null)
             {
-                instance = new UnittyIAP();
+                instance = new UnityIAP();
             }
 
             return instance;
@@ -97,7 +97,7 @@ public class UnittyIAP : MonoBehaviour, IStoreListener
         {
             PlayerPrefs.SetInt(GameLoad._COIN, PlayerPrefs.GetInt(GameLoad._COIN) + coin);
             GamePlay.instance.setTx(4);
-            PopupCtr.instance.ssetTextCoin();
+            PopupCtr.instance.setTextCoin();
             PopupCtr.instance.callNotifyPn("You receive " + coin + " coin!");
         }
 
