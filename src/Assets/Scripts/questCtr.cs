@@ -24,7 +24,7 @@ public class questCtr : MonoBehaviour
 
 	private void Start()
 	{
-		boxTab = base.transform.GetChild(3).transform.GetChild(0).gameObject;
+		boxTab = transform.GetChild(3).transform.GetChild(0).gameObject;
 		Firebase.Analytics.FirebaseAnalytics.LogEvent("open_popupQuest", "percent", 1);
 		_onClk = false;
 		creTabClick();
@@ -32,264 +32,264 @@ public class questCtr : MonoBehaviour
 
 	private void creTabClick()
 	{
-		string[] array = null;
-		bool flag = false;
+		string[] finished = null;
+		bool anyFinished = false;
 		if (PlayerPrefs.GetString(GameLoad._FINISH_QUEST) != string.Empty)
 		{
-			array = PlayerPrefs.GetString(GameLoad._FINISH_QUEST).Split(char.Parse(","));
-			flag = true;
+			finished = PlayerPrefs.GetString(GameLoad._FINISH_QUEST).Split(char.Parse(","));
+			anyFinished = true;
 		}
-		int num = GameLoad._questSco.Length + GameLoad._questBos.Length + GameLoad._questMter.Length;
-		arTabDo = new GameObject[num];
-		GameObject[] array2 = new GameObject[num];
-		GameObject[] array3 = new GameObject[num];
-		GameObject[] array4 = new GameObject[num];
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 0;
-		int num5 = 0;
+		int count = GameLoad._questSco.Length + GameLoad._questBos.Length + GameLoad._questMter.Length;
+		arTabDo = new GameObject[count];
+		GameObject[] arClaim = new GameObject[count];
+		GameObject[] arTodo = new GameObject[count];
+		GameObject[] arDone = new GameObject[count];
+		int nTab = 0;
+		int nClaim = 0;
+		int nTodo = 0;
+		int nDone = 0;
 		for (int i = 0; i < GameLoad._questSco.Length; i++)
 		{
-			bool flag2 = false;
-			string[] array5 = GameLoad._questSco[i].Split(char.Parse(","));
-			if (flag)
+			bool done = false;
+			string[] arQuest = GameLoad._questSco[i].Split(char.Parse(","));
+			if (anyFinished)
 			{
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < finished.Length; j++)
 				{
-					if (array5[0] == array[j])
+					if (arQuest[0] == finished[j])
 					{
-						flag2 = true;
+						done = true;
 						j = 100;
 					}
 				}
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(prImIcon);
-			if (int.Parse(array5[1]) <= PlayerPrefs.GetInt(GameLoad._BEST))
+			GameObject icon = Instantiate(prImIcon);
+			if (int.Parse(arQuest[1]) <= PlayerPrefs.GetInt(GameLoad._BEST))
 			{
-				if (!flag2)
+				if (!done)
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[1];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Reward " + array5[2] + " coin";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Complete " + array5[1] + " score";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[0];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[0];
-					gameObject.GetComponent<Button>().onClick.AddListener(delegate
+					icon.GetComponent<Image>().sprite = bgIcon[1];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Complete " + arQuest[1] + " score";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[0];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[0];
+					icon.GetComponent<Button>().onClick.AddListener(delegate
 					{
 						if (!_onClk)
 						{
 							_onClk = true;
-							xetClick(gameObject.name);
+							xetClick(icon.name);
 						}
 					});
-					gameObject.GetComponent<Button>().enabled = true;
-					array2[num3] = gameObject;
-					num3++;
+					icon.GetComponent<Button>().enabled = true;
+					arClaim[nClaim] = icon;
+					nClaim++;
 				}
 				else
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[2];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Complete " + array5[1] + " score";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Done!";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[1];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[1];
-					array4[num5] = gameObject;
-					num5++;
+					icon.GetComponent<Image>().sprite = bgIcon[2];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Complete " + arQuest[1] + " score";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Done!";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[1];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[1];
+					arDone[nDone] = icon;
+					nDone++;
 				}
-				gameObject.transform.GetChild(2).gameObject.SetActive(false);
-				gameObject.name = "1-" + num2 + "-" + array5[0] + "-" + array5[2];
+				icon.transform.GetChild(2).gameObject.SetActive(false);
+				icon.name = "1-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
 			}
 			else
 			{
-				gameObject.transform.GetComponent<Image>().sprite = bgIcon[0];
-				gameObject.transform.GetChild(0).GetComponent<Text>().text = "Finish " + array5[1] + " score";
-				gameObject.transform.GetChild(1).GetComponent<Text>().text = "Reward " + array5[2] + " coin";
-				gameObject.transform.GetChild(2).GetComponent<Text>().text = PlayerPrefs.GetInt(GameLoad._BEST) + " / " + array5[1] + " score";
-				gameObject.name = "0-" + num2 + "-" + array5[0] + "-" + array5[2];
-				array3[num4] = gameObject;
-				num4++;
+				icon.transform.GetComponent<Image>().sprite = bgIcon[0];
+				icon.transform.GetChild(0).GetComponent<Text>().text = "Finish " + arQuest[1] + " score";
+				icon.transform.GetChild(1).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+				icon.transform.GetChild(2).GetComponent<Text>().text = PlayerPrefs.GetInt(GameLoad._BEST) + " / " + arQuest[1] + " score";
+				icon.name = "0-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
+				arTodo[nTodo] = icon;
+				nTodo++;
 			}
-			arTabDo[num2] = gameObject;
-			num2++;
+			arTabDo[nTab] = icon;
+			nTab++;
 		}
 		for (int k = 0; k < GameLoad._questBos.Length; k++)
 		{
-			bool flag3 = false;
-			string[] array6 = GameLoad._questBos[k].Split(char.Parse(","));
-			if (flag)
+			bool done = false;
+			string[] arQuest = GameLoad._questBos[k].Split(char.Parse(","));
+			if (anyFinished)
 			{
-				for (int l = 0; l < array.Length; l++)
+				for (int l = 0; l < finished.Length; l++)
 				{
-					if (array6[0] == array[l])
+					if (arQuest[0] == finished[l])
 					{
-						flag3 = true;
+						done = true;
 						l = 100;
 					}
 				}
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(prImIcon);
-			if (int.Parse(array6[1]) <= GameLoad._vlBosMt[0])
+			GameObject icon = Instantiate(prImIcon);
+			if (int.Parse(arQuest[1]) <= GameLoad._vlBosMt[0])
 			{
-				if (!flag3)
+				if (!done)
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[1];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Reward " + array6[2] + " coin";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Complete sell " + array6[1] + " magic bottle";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[0];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[0];
-					gameObject.GetComponent<Button>().onClick.AddListener(delegate
+					icon.GetComponent<Image>().sprite = bgIcon[1];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Complete sell " + arQuest[1] + " magic bottle";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[0];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[0];
+					icon.GetComponent<Button>().onClick.AddListener(delegate
 					{
 						if (!_onClk)
 						{
 							_onClk = true;
-							xetClick(gameObject.name);
+							xetClick(icon.name);
 						}
 					});
-					gameObject.GetComponent<Button>().enabled = true;
-					array2[num3] = gameObject;
-					num3++;
+					icon.GetComponent<Button>().enabled = true;
+					arClaim[nClaim] = icon;
+					nClaim++;
 				}
 				else
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[2];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Complete sell " + array6[1] + " magic bottle";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Done!";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[1];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[1];
-					array4[num5] = gameObject;
-					num5++;
+					icon.GetComponent<Image>().sprite = bgIcon[2];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Complete sell " + arQuest[1] + " magic bottle";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Done!";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[1];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[1];
+					arDone[nDone] = icon;
+					nDone++;
 				}
-				gameObject.transform.GetChild(2).gameObject.SetActive(false);
-				gameObject.name = "1-" + num2 + "-" + array6[0] + "-" + array6[2];
+				icon.transform.GetChild(2).gameObject.SetActive(false);
+				icon.name = "1-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
 			}
 			else
 			{
-				gameObject.transform.GetComponent<Image>().sprite = bgIcon[0];
-				gameObject.transform.GetChild(0).GetComponent<Text>().text = "Finish sell " + array6[1] + " magic bottle";
-				gameObject.transform.GetChild(1).GetComponent<Text>().text = "Reward " + array6[2] + " coin";
-				gameObject.transform.GetChild(2).GetComponent<Text>().text = GameLoad._vlBosMt[0] + " / " + array6[1] + " magic bottle";
-				gameObject.name = "0-" + num2 + "-" + array6[0] + "-" + array6[2];
-				array3[num4] = gameObject;
-				num4++;
+				icon.transform.GetComponent<Image>().sprite = bgIcon[0];
+				icon.transform.GetChild(0).GetComponent<Text>().text = "Finish sell " + arQuest[1] + " magic bottle";
+				icon.transform.GetChild(1).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+				icon.transform.GetChild(2).GetComponent<Text>().text = GameLoad._vlBosMt[0] + " / " + arQuest[1] + " magic bottle";
+				icon.name = "0-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
+				arTodo[nTodo] = icon;
+				nTodo++;
 			}
-			arTabDo[num2] = gameObject;
-			num2++;
+			arTabDo[nTab] = icon;
+			nTab++;
 		}
 		for (int m = 0; m < GameLoad._questMter.Length; m++)
 		{
-			bool flag4 = false;
-			string[] array7 = GameLoad._questMter[m].Split(char.Parse(","));
-			if (flag)
+			bool done = false;
+			string[] arQuest = GameLoad._questMter[m].Split(char.Parse(","));
+			if (anyFinished)
 			{
-				for (int n = 0; n < array.Length; n++)
+				for (int n = 0; n < finished.Length; n++)
 				{
-					if (array7[0] == array[n])
+					if (arQuest[0] == finished[n])
 					{
-						flag4 = true;
+						done = true;
 						n = 100;
 					}
 				}
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(prImIcon);
-			if (int.Parse(array7[1]) <= GameLoad._vlBosMt[1])
+			GameObject icon = Instantiate(prImIcon);
+			if (int.Parse(arQuest[1]) <= GameLoad._vlBosMt[1])
 			{
-				if (!flag4)
+				if (!done)
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[1];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Reward " + array7[2] + " coin";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Complete kill " + array7[1] + " monster";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[0];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[0];
-					gameObject.GetComponent<Button>().onClick.AddListener(delegate
+					icon.GetComponent<Image>().sprite = bgIcon[1];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Complete kill " + arQuest[1] + " monster";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[0];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[0];
+					icon.GetComponent<Button>().onClick.AddListener(delegate
 					{
 						if (!_onClk)
 						{
 							_onClk = true;
-							xetClick(gameObject.name);
+							xetClick(icon.name);
 						}
 					});
-					gameObject.GetComponent<Button>().enabled = true;
-					array2[num3] = gameObject;
-					num3++;
+					icon.GetComponent<Button>().enabled = true;
+					arClaim[nClaim] = icon;
+					nClaim++;
 				}
 				else
 				{
-					gameObject.GetComponent<Image>().sprite = bgIcon[2];
-					gameObject.transform.GetChild(0).GetComponent<Text>().text = "Complete kill " + array7[1] + " monster";
-					gameObject.transform.GetChild(1).GetComponent<Text>().text = "Done!";
-					gameObject.transform.GetChild(0).GetComponent<Text>().color = clText[1];
-					gameObject.transform.GetChild(1).GetComponent<Text>().color = clText[1];
-					array4[num5] = gameObject;
-					num5++;
+					icon.GetComponent<Image>().sprite = bgIcon[2];
+					icon.transform.GetChild(0).GetComponent<Text>().text = "Complete kill " + arQuest[1] + " monster";
+					icon.transform.GetChild(1).GetComponent<Text>().text = "Done!";
+					icon.transform.GetChild(0).GetComponent<Text>().color = clText[1];
+					icon.transform.GetChild(1).GetComponent<Text>().color = clText[1];
+					arDone[nDone] = icon;
+					nDone++;
 				}
-				gameObject.transform.GetChild(2).gameObject.SetActive(false);
-				gameObject.name = "1-" + num2 + "-" + array7[0] + "-" + array7[2];
+				icon.transform.GetChild(2).gameObject.SetActive(false);
+				icon.name = "1-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
 			}
 			else
 			{
-				gameObject.transform.GetComponent<Image>().sprite = bgIcon[0];
-				gameObject.transform.GetChild(0).GetComponent<Text>().text = "Finish kill " + array7[1] + " monster";
-				gameObject.transform.GetChild(1).GetComponent<Text>().text = "Reward " + array7[2] + " coin";
-				gameObject.transform.GetChild(2).GetComponent<Text>().text = GameLoad._vlBosMt[1] + " / " + array7[1] + " monster";
-				gameObject.name = "0-" + num2 + "-" + array7[0] + "-" + array7[2];
-				array3[num4] = gameObject;
-				num4++;
+				icon.transform.GetComponent<Image>().sprite = bgIcon[0];
+				icon.transform.GetChild(0).GetComponent<Text>().text = "Finish kill " + arQuest[1] + " monster";
+				icon.transform.GetChild(1).GetComponent<Text>().text = "Reward " + arQuest[2] + " coin";
+				icon.transform.GetChild(2).GetComponent<Text>().text = GameLoad._vlBosMt[1] + " / " + arQuest[1] + " monster";
+				icon.name = "0-" + nTab + "-" + arQuest[0] + "-" + arQuest[2];
+				arTodo[nTodo] = icon;
+				nTodo++;
 			}
-			arTabDo[num2] = gameObject;
-			num2++;
+			arTabDo[nTab] = icon;
+			nTab++;
 		}
-		if (num3 > 0)
+		if (nClaim > 0)
 		{
-			for (int num6 = 0; num6 < num3; num6++)
+			for (int i = 0; i < nClaim; i++)
 			{
-				array2[num6].transform.SetParent(boxTab.transform);
-				array2[num6].transform.localScale = Vector3.one;
+				arClaim[i].transform.SetParent(boxTab.transform);
+				arClaim[i].transform.localScale = Vector3.one;
 			}
 		}
-		if (num4 > 0)
+		if (nTodo > 0)
 		{
-			for (int num7 = 0; num7 < num4; num7++)
+			for (int i = 0; i < nTodo; i++)
 			{
-				array3[num7].transform.SetParent(boxTab.transform);
-				array3[num7].transform.localScale = Vector3.one;
+				arTodo[i].transform.SetParent(boxTab.transform);
+				arTodo[i].transform.localScale = Vector3.one;
 			}
 		}
-		if (num5 > 0)
+		if (nDone > 0)
 		{
-			for (int num8 = num5 - 1; num8 >= 0; num8--)
+			for (int i = nDone - 1; i >= 0; i--)
 			{
-				array4[num8].transform.SetParent(boxTab.transform);
-				array4[num8].transform.localScale = Vector3.one;
+				arDone[i].transform.SetParent(boxTab.transform);
+				arDone[i].transform.localScale = Vector3.one;
 			}
 		}
-		if (num < 4)
+		if (count < 4)
 		{
-			num = 4;
+			count = 4;
 		}
-		boxTab.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 155 * num);
-		boxTab.transform.localPosition = new Vector3(0f, -(155 * num / 2), 0f);
+		boxTab.GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 155 * count);
+		boxTab.transform.localPosition = new Vector3(0f, -(155 * count / 2), 0f);
 	}
 
 	private void xetClick(string nameBt)
 	{
-		string[] array = nameBt.Split(char.Parse("-"));
-		if (int.Parse(array[0]) == 1)
+		string[] arrName = nameBt.Split(char.Parse("-"));
+		if (int.Parse(arrName[0]) == 1)
 		{
-			arTabDo[int.Parse(array[1])].GetComponent<Button>().enabled = false;
-			arTabDo[int.Parse(array[1])].GetComponent<Image>().sprite = bgIcon[2];
-			arTabDo[int.Parse(array[1])].transform.GetChild(1).GetComponent<Text>().text = "Done!";
-			arTabDo[int.Parse(array[1])].transform.GetChild(0).GetComponent<Text>().color = clText[1];
-			arTabDo[int.Parse(array[1])].transform.GetChild(1).GetComponent<Text>().color = clText[1];
+			arTabDo[int.Parse(arrName[1])].GetComponent<Button>().enabled = false;
+			arTabDo[int.Parse(arrName[1])].GetComponent<Image>().sprite = bgIcon[2];
+			arTabDo[int.Parse(arrName[1])].transform.GetChild(1).GetComponent<Text>().text = "Done!";
+			arTabDo[int.Parse(arrName[1])].transform.GetChild(0).GetComponent<Text>().color = clText[1];
+			arTabDo[int.Parse(arrName[1])].transform.GetChild(1).GetComponent<Text>().color = clText[1];
 			if (PlayerPrefs.GetString(GameLoad._FINISH_QUEST) != string.Empty)
 			{
-				PlayerPrefs.SetString(GameLoad._FINISH_QUEST, PlayerPrefs.GetString(GameLoad._FINISH_QUEST) + "," + array[2]);
+				PlayerPrefs.SetString(GameLoad._FINISH_QUEST, PlayerPrefs.GetString(GameLoad._FINISH_QUEST) + "," + arrName[2]);
 			}
 			else
 			{
-				PlayerPrefs.SetString(GameLoad._FINISH_QUEST, PlayerPrefs.GetString(GameLoad._FINISH_QUEST) + array[2]);
+				PlayerPrefs.SetString(GameLoad._FINISH_QUEST, PlayerPrefs.GetString(GameLoad._FINISH_QUEST) + arrName[2]);
 			}
 			FScript._play(AudioCtr.instance.xongNhiemVu);
-			PlayerPrefs.SetInt(GameLoad._COIN, PlayerPrefs.GetInt(GameLoad._COIN) + int.Parse(array[3]));
-			PopupCtr.instance.callNotifyPn("You receive " + array[3] + " coin!");
+			PlayerPrefs.SetInt(GameLoad._COIN, PlayerPrefs.GetInt(GameLoad._COIN) + int.Parse(arrName[3]));
+			PopupCtr.instance.callNotifyPn("You receive " + arrName[3] + " coin!");
 			GamePlay.instance.setTx(4);
 			GamePlay.instance.checkQuest();
 		}
