@@ -93,8 +93,8 @@ public class monsterCtr : MonoBehaviour {
                 if (_blood <= 0) {
                     effMtDeath.SetActive(true);
                     effMtDeath.transform.position = transform.position;
-                    effMtDeath.GetComponent<ParticleSystem>().startColor = (Color)GameLoad._cl[_ncl];
-                    effMtDeath.transform.GetChild(0).GetComponent<ParticleSystem>().startColor = (Color)GameLoad._cl[_ncl];
+                    effMtDeath.GetComponent<ParticleSystem>().startColor = GameLoad._cl[_ncl];
+                    effMtDeath.transform.GetChild(0).GetComponent<ParticleSystem>().startColor = GameLoad._cl[_ncl];
                     ImMonster.GetComponent<sqrCtr>().id = 0;
                     ImMonster.GetComponent<sqrCtr>().getId(0, false, false);
                     GamePlay.instance.addSco(transform.position, 100);

@@ -3205,11 +3205,7 @@ public class GamePlay : MonoBehaviour
             string[] toAdd = www1.text.Split('\n');
             toAdd = toAdd.Where(val => !val.Contains(Application.identifier)).ToArray();
 
-            int cou = 0;
-
-            cou = 12;
-           
-            string[] arrTString = toAdd[cou].Split(char.Parse(","));
+            string[] arrTString = toAdd[12].Split(char.Parse(","));
             if (float.Parse(arrTString[1]) != float.Parse(Application.version))
             {
                 StartCoroutine(callUpdateShow(arrTString[1]));

@@ -12,9 +12,9 @@ public class TBtext : MonoBehaviour
 	private void onstmv()
 	{
 		GetComponent<Image>().DOFade(0.2f, 0.95f);
-		base.transform.DOLocalMoveY(100f, 1f).OnComplete(delegate
+		transform.DOLocalMoveY(100f, 1f).OnComplete(delegate
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		});
 	}
 }

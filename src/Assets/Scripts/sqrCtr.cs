@@ -31,7 +31,7 @@ public class sqrCtr : MonoBehaviour
 
 	private void Awake()
 	{
-		anim = base.transform.GetChild(0).GetComponent<Animator>();
+		anim = transform.GetChild(0).GetComponent<Animator>();
 		GetComponent<Button>().onClick.AddListener(delegate
 		{
 			if (GamePlay.instance.onPlay)
@@ -48,7 +48,7 @@ public class sqrCtr : MonoBehaviour
 			if (Exist && id < 10 && id != 8)
 			{
 				FScript._play(AudioCtr.instance.pDown);
-				GamePlay.instance.ob1 = base.gameObject;
+				GamePlay.instance.ob1 = gameObject;
 				anim.SetInteger("chuyen", 4);
 			}
 			else if (id > 0)
@@ -61,13 +61,13 @@ public class sqrCtr : MonoBehaviour
 			GamePlay.instance.onPlay = false;
 			if (!Exist && id < 8)
 			{
-				GamePlay.instance.checkSqr(base.gameObject);
+				GamePlay.instance.checkSqr(gameObject);
 			}
 			else if (Exist && id < 10 && id != 8)
 			{
 				FScript._play(AudioCtr.instance.pDown);
 				GamePlay.instance.ob1.GetComponent<sqrCtr>().anim.SetInteger("chuyen", 1);
-				GamePlay.instance.ob1 = base.gameObject;
+				GamePlay.instance.ob1 = gameObject;
 				anim.SetInteger("chuyen", 4);
 				GamePlay.instance.onPlay = true;
 			}
@@ -87,16 +87,16 @@ public class sqrCtr : MonoBehaviour
 		{
 			if (nId != 10)
 			{
-				base.transform.GetChild(0).gameObject.SetActive(true);
+				transform.GetChild(0).gameObject.SetActive(true);
 			}
 			else
 			{
-				base.transform.GetChild(0).gameObject.SetActive(false);
+				transform.GetChild(0).gameObject.SetActive(false);
 			}
 			if (on)
 			{
 				id = nId;
-				Boss = ((id >= 7) ? false : bos);
+				Boss = id >= 7 ? false : bos;
 				if (Exist)
 				{
 					if (nId != 10)
@@ -105,7 +105,7 @@ public class sqrCtr : MonoBehaviour
 					}
 					else
 					{
-						GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 2);
+						GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 2);
 					}
 					idA = 5;
 				}
@@ -115,45 +115,45 @@ public class sqrCtr : MonoBehaviour
 				}
 				else
 				{
-					GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 1);
+					GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 1);
 				}
 				order = 0;
 			}
 			else if (nId == 10)
 			{
-				GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 3);
+				GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 3);
 			}
 			if (nId < 10)
 			{
 				if (!bos)
 				{
-					base.transform.GetChild(0).GetComponent<sqrAnimCtr>().setAnim(false, nId);
+					transform.GetChild(0).GetComponent<sqrAnimCtr>().setAnim(false, nId);
 				}
 				else if (nId < 7)
 				{
-					base.transform.GetChild(0).GetComponent<sqrAnimCtr>().setAnim(true, nId);
+					transform.GetChild(0).GetComponent<sqrAnimCtr>().setAnim(true, nId);
 				}
 				if (nId < 9)
 				{
-					base.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+					transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 				}
 				else
 				{
-					base.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
+					transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
 					if (tiMe > 1)
 					{
-						base.transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = string.Empty + (tiMe - 1);
+						transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = string.Empty + (tiMe - 1);
 					}
 					else
 					{
-						base.transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
+						transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
 					}
 				}
 			}
 		}
 		else
 		{
-			base.transform.GetChild(0).gameObject.SetActive(false);
+			transform.GetChild(0).gameObject.SetActive(false);
 			Exist = false;
 			Boss = false;
 			id = 0;
@@ -164,7 +164,7 @@ public class sqrCtr : MonoBehaviour
 
 	public void moveMon()
 	{
-		GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 3);
+		GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 3);
 	}
 
 	public void actOb()
@@ -175,18 +175,18 @@ public class sqrCtr : MonoBehaviour
 		}
 		else
 		{
-			GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(base.gameObject, 2);
+			GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 2);
 		}
 		Exist = true;
 		idA = 5;
 		if (id < 9)
 		{
-			base.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+			transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 		}
 		else
 		{
-			base.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
-			base.transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = string.Empty + (tiMe - 1);
+			transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
+			transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = string.Empty + (tiMe - 1);
 		}
 	}
 }
