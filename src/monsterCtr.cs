@@ -56,7 +56,7 @@ public class monsterCtr : MonoBehaviour {
                                 _runAnim2("monster2_binhthuong");
                             }
                             _targetMt.GetComponent<sqrCtr>().Exist = true;
-                            _targetMt.GetComponent<sqrCtr>().getId(10, false, true);
+                            _targetMt.GetComponent<sqrCtr>().getId((int)SqrId.monster, false, true);
                         }
                     }
                     break;

@@ -445,7 +445,7 @@ public class GamePlay : MonoBehaviour
 
         if (drbom <= 0 && Bom < 1 && Rock < 42 && !fisYD)
         {
-            dk = 9;
+            dk = (int)SqrId.countdown;
             Bom = 1;
             fisYD = true;
 
@@ -479,7 +479,7 @@ public class GamePlay : MonoBehaviour
 
                 if (ldCreM == 0 && maxId > 6 && Monster < 1 && !fisYD)
                 {
-                    dk = 10;
+                    dk = (int)SqrId.monster;
                     Monster++;
                     ldCreM = -1;
                     atShoot = 1;
@@ -670,7 +670,7 @@ public class GamePlay : MonoBehaviour
             {
                 int _id = arSqr[j, k].GetComponent<sqrCtr>().id;
 
-                if (arSqr[j, k].GetComponent<sqrCtr>().Exist && _id < 10 && _id != 8) //8 cục đá
+                if (arSqr[j, k].GetComponent<sqrCtr>().Exist && _id < (int)SqrId.monster && _id != (int)SqrId.rock) //8 cục đá
                 {
                     bool chua_ket_thuc = false;
 
@@ -1473,7 +1473,7 @@ public class GamePlay : MonoBehaviour
 
             int _id = target.GetComponent<sqrCtr>().id;
 
-            if (_id < 10)
+            if (_id < (int)SqrId.monster)
             {
                 if (kn < 2)
                 {
@@ -1578,14 +1578,14 @@ public class GamePlay : MonoBehaviour
             {
                 int _id = _arObj[i].GetComponent<sqrCtr>().id;
 
-                if (_id < 10)
+                if (_id < (int)SqrId.monster)
                 {
-                    if (_id == 8)
+                    if (_id == (int)SqrId.rock)
                     {
                         Rock--;
                     }
 
-                    if (_id == 9)
+                    if (_id == (int)SqrId.countdown)
                     {
                         Bom = 0;
                         effBomRock.SetActive(true);
@@ -1613,7 +1613,7 @@ public class GamePlay : MonoBehaviour
                     {
                         int _id = arSqr[i, j].GetComponent<sqrCtr>().id;
 
-                        if (Rock > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 8)
+                        if (Rock > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.rock)
                         {
                             move = true;
                             _arObj2[dk] = arSqr[i, j];
@@ -1621,7 +1621,7 @@ public class GamePlay : MonoBehaviour
                             dk++;
                         }
 
-                        if (Bom > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 9)
+                        if (Bom > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.countdown)
                         {
                             move = true;
                             _arObj2[dk] = arSqr[i, j];
@@ -1629,7 +1629,7 @@ public class GamePlay : MonoBehaviour
                             dk++;
                         }
 
-                        if (dkk && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 10)
+                        if (dkk && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.monster)
                         {
                             move = true;
                             _arObj2[dk] = arSqr[i, j];
@@ -1673,17 +1673,17 @@ public class GamePlay : MonoBehaviour
                 {
                     int _id = arSqr[i, j].GetComponent<sqrCtr>().id;
 
-                    if (es && Rock > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 8)
+                    if (es && Rock > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.rock)
                     {
                         list2.Add(arSqr[i, j]);
                     }
 
-                    if (_arMoter == null && Monster > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 10)
+                    if (_arMoter == null && Monster > 0 && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.monster)
                     {
                         _arMoter = arSqr[i, j];
                     }
 
-                    if (bom && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == 9)
+                    if (bom && arSqr[i, j].GetComponent<sqrCtr>().Exist && _id == (int)SqrId.countdown)
                     {
                         _arBom = arSqr[i, j];
                         bom = false;
@@ -2087,7 +2087,7 @@ public class GamePlay : MonoBehaviour
                             for (int j = 0; j < p1.Length; j++)
                             {
                                 int _id = p1[j].GetComponent<sqrCtr>().id;
-                                if (_id != 10)
+                                if (_id != (int)SqrId.monster)
                                 {
                                     p1[j].GetComponent<sqrCtr>().getId((int)SqrId.rock, false, true);
                                     Rock++;
@@ -2358,7 +2358,7 @@ public class GamePlay : MonoBehaviour
                     int _id = arSqr[i, j].GetComponent<sqrCtr>().id;
                     if (arSqr[i, j].GetComponent<sqrCtr>().Exist)
                     {
-                        if (_id < 8 || _id == 10)
+                        if (_id < (int)SqrId.rock || _id == (int)SqrId.monster)
                         {
                             arOb[po] = arSqr[i, j];
                             po++;
@@ -2991,12 +2991,12 @@ public class GamePlay : MonoBehaviour
             {
                 nUse++;
 
-                if (_arObj[i].GetComponent<sqrCtr>().id == 8)
+                if (_arObj[i].GetComponent<sqrCtr>().id == (int)SqrId.rock)
                 {
                     Rock--;
                 }
 
-                if (_arObj[i].GetComponent<sqrCtr>().id == 9)
+                if (_arObj[i].GetComponent<sqrCtr>().id == (int)SqrId.countdown)
                 {
                     Bom = 0;
                 }
@@ -3051,14 +3051,14 @@ public class GamePlay : MonoBehaviour
 
             if (arSqr[x, y].GetComponent<sqrCtr>().Exist)
             {
-                if (arSqr[x, y].GetComponent<sqrCtr>().id < 10)
+                if (arSqr[x, y].GetComponent<sqrCtr>().id < (int)SqrId.monster)
                 {
-                    if (arSqr[x, y].GetComponent<sqrCtr>().id == 8)
+                    if (arSqr[x, y].GetComponent<sqrCtr>().id == (int)SqrId.rock)
                     {
                         Rock--;
                     }
 
-                    if (arSqr[x, y].GetComponent<sqrCtr>().id == 9)
+                    if (arSqr[x, y].GetComponent<sqrCtr>().id == (int)SqrId.countdown)
                     {
                         Bom = 0;
                         effNhNhBom.SetActive(false);

@@ -45,7 +45,7 @@ public class sqrCtr : MonoBehaviour
 	{
 		if (GamePlay.instance.ob1 == null)
 		{
-			if (Exist && id < 10 && id != 8)
+			if (Exist && id < (int)SqrId.monster && id != (int)SqrId.rock)
 			{
 				FScript._play(AudioCtr.instance.pDown);
 				GamePlay.instance.ob1 = gameObject;
@@ -63,7 +63,7 @@ public class sqrCtr : MonoBehaviour
 			{
 				GamePlay.instance.checkSqr(gameObject);
 			}
-			else if (Exist && id < 10 && id != 8)
+			else if (Exist && id < (int)SqrId.monster && id != (int)SqrId.rock)
 			{
 				FScript._play(AudioCtr.instance.pDown);
 				GamePlay.instance.ob1.GetComponent<sqrCtr>().anim.SetInteger("chuyen", 1);
@@ -85,7 +85,7 @@ public class sqrCtr : MonoBehaviour
 	{
 		if (nId > 0)
 		{
-			if (nId != 10)
+			if (nId != (int)SqrId.monster)
 			{
 				transform.GetChild(0).gameObject.SetActive(true);
 			}
@@ -99,7 +99,7 @@ public class sqrCtr : MonoBehaviour
 				Boss = id >= 7 ? false : bos;
 				if (Exist)
 				{
-					if (nId != 10)
+					if (nId != (int)SqrId.monster)
 					{
 						anim.SetInteger("chuyen", 1);
 					}
@@ -109,7 +109,7 @@ public class sqrCtr : MonoBehaviour
 					}
 					idA = 5;
 				}
-				else if (nId != 10)
+				else if (nId != (int)SqrId.monster)
 				{
 					anim.SetInteger("chuyen", 2);
 				}
@@ -119,11 +119,11 @@ public class sqrCtr : MonoBehaviour
 				}
 				order = 0;
 			}
-			else if (nId == 10)
+			else if (nId == (int)SqrId.monster)
 			{
 				GamePlay.instance.obMter.GetComponent<monsterCtr>().cfMonster(gameObject, 3);
 			}
-			if (nId < 10)
+			if (nId < (int)SqrId.monster)
 			{
 				if (!bos)
 				{
@@ -169,7 +169,7 @@ public class sqrCtr : MonoBehaviour
 
 	public void actOb()
 	{
-		if (id != 10)
+		if (id != (int)SqrId.monster)
 		{
 			anim.SetInteger("chuyen", 3);
 		}
